@@ -53,10 +53,8 @@ namespace visuano
         /// </summary>
         private void HandleKeyPress(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            // KeyStates is compared with ==, not tested as a flag, so a state that also carries
-            // Toggled does not equal Down, and that press is ignored. The sequence starts only if
-            // its first frame exists on disk.
-            if (e.Key == Key.D && e.KeyStates == KeyStates.Down && System.IO.File.Exists("animation_d1.jpg"))
+            // The sequence starts only if its first frame exists on disk.
+            if (e.Key == Key.D && e.IsDown && System.IO.File.Exists("animation_d1.jpg"))
             {
                 // The first frame is shown at once, with no delay before it.
                 imgBackground.ImageSource = new BitmapImage(new Uri("animation_d1.jpg", UriKind.RelativeOrAbsolute));
@@ -167,7 +165,7 @@ namespace visuano
             }
             // Same chain as for D, with the animation_f files. The ifs are separate rather than
             // else-if, but each tests a different key, so at most one chain runs per press.
-            if (e.Key == Key.F && e.KeyStates == KeyStates.Down && System.IO.File.Exists("animation_f1.jpg"))
+            if (e.Key == Key.F && e.IsDown && System.IO.File.Exists("animation_f1.jpg"))
             {
                 // Shown at once; later frames follow at 125 ms steps through nested
                 // Background-priority invokes.
@@ -259,7 +257,7 @@ namespace visuano
                 }));
             }
             // Same chain as for D, with the animation_g files.
-            if (e.Key == Key.G && e.KeyStates == KeyStates.Down && System.IO.File.Exists("animation_g1.jpg"))
+            if (e.Key == Key.G && e.IsDown && System.IO.File.Exists("animation_g1.jpg"))
             {
                 // Shown at once; later frames follow at 125 ms steps through nested
                 // Background-priority invokes.
@@ -351,7 +349,7 @@ namespace visuano
                 }));
             }
             // Same chain as for D, with the animation_h files.
-            if (e.Key == Key.H && e.KeyStates == KeyStates.Down && System.IO.File.Exists("animation_h1.jpg"))
+            if (e.Key == Key.H && e.IsDown && System.IO.File.Exists("animation_h1.jpg"))
             {
                 // Shown at once; later frames follow at 125 ms steps through nested
                 // Background-priority invokes.
@@ -444,7 +442,7 @@ namespace visuano
             }
             // The J chain is longer than the others, with eight frames, so it takes about 1000 ms
             // before the background returns.
-            if (e.Key == Key.J && e.KeyStates == KeyStates.Down && System.IO.File.Exists("animation_j1.jpg"))
+            if (e.Key == Key.J && e.IsDown && System.IO.File.Exists("animation_j1.jpg"))
             {
                 // Shown at once; later frames follow at 125 ms steps through nested
                 // Background-priority invokes.
