@@ -16,6 +16,8 @@ namespace visuano
 
         object thisLock = new Object();
 
+        bool playing;
+
 
         public MainWindow()
         {
@@ -49,10 +51,18 @@ namespace visuano
         /// eight, and every chain ends back on background.jpg. Every frame after the first is shown
         /// about 125 ms after the one before, so D ends on the background after 6 × 125 = 750 ms
         /// and J after 8 × 125 = 1000 ms. A missing file ends its chain at that point: the frame
-        /// last shown stays on screen, and no later frame and no background follows.
+        /// last shown stays on screen, and no later frame and no background follows. A key
+        /// pressed while a chain plays is ignored.
         /// </summary>
         private void HandleKeyPress(object sender, System.Windows.Input.KeyEventArgs e)
         {
+            // Keys pressed during a chain reach this handler inside its nested dispatcher frames;
+            // they are dropped so that chains never interleave.
+            if (playing)
+            {
+                return;
+            }
+            playing = true;
             // The sequence starts only if its first frame exists on disk.
             if (e.Key == Key.D && e.IsDown && System.IO.File.Exists("animation_d1.jpg"))
             {
@@ -72,8 +82,8 @@ namespace visuano
                         {
                             {
                                 // The sleep runs on the UI thread, so for these 125 ms the window
-                                // handles no other input. Keys pressed meanwhile are handled only
-                                // after the whole chain has finished.
+                                // handles no other input. Keys pressed meanwhile reach the handler
+                                // in the next nested frame and are ignored.
                                 Thread.Sleep(125);
                                 imgBackground.ImageSource = new BitmapImage(new Uri("animation_d2.jpg", UriKind.RelativeOrAbsolute));
                                 // Each following frame is queued the same way, so it runs only
@@ -567,6 +577,7 @@ namespace visuano
 
                 }));
             }
+            playing = false;
         }
     }
 }
